@@ -9,7 +9,10 @@ using JalbeNex.app.Services;
 using JalbeNex.app.Views;
 using Plugin.Settings;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using AppResources = JalbeNex.app.Resx.AppResources;
+
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 
 namespace JalbeNex.app
 {

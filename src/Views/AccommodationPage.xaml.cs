@@ -20,7 +20,7 @@ namespace JalbeNex.app.Views
         {
             // Modal push, so the feedback form covers this page until it is popped; the first
             // argument tags feedback as coming from here.
-            await Navigation.PushModalAsync(new NewQuestionPage("AccommodationPageAppFeedback", "feedback@mobile-feedback.example", isLocalFeedback: false));
+            await Navigation.PushModalAsync(new NewQuestionPage("AccommodationPageAppFeedback", "feedback@mobile-feedback.example", hasCameraIcon: false));
         }
     }
 }

@@ -1,4 +1,3 @@
-using Rg.Plugins.Popup.Events;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -6,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using JalbeNex.app.Models;
 using JalbeNex.app.Services;
 using Rg.Plugins.Popup.Services;
-using JalbeNex.app.Common;
 using Plugin.Settings;
 
 namespace JalbeNex.app.Views

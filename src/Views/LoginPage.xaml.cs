@@ -1,5 +1,4 @@
 using JalbeNex.app.Models;
-using JalbeNex.app.Resources;
 using JalbeNex.app.Views;
 using Microsoft.Azure.NotificationHubs;
 using Microsoft.Azure.NotificationHubs.Messaging;

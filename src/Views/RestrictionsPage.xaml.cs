@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using JalbeNex.app.Models;
-using JalbeNex.app.Db;
 
 namespace JalbeNex.app.Views
 {
