@@ -15,24 +15,16 @@ namespace Plugin.Settings
 
     public class Settings
     {
-        readonly string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "settings.json");
-        readonly Dictionary<string, string> values;
-
-        public Settings()
-        {
-            values = File.Exists(path)
-                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path))
-                : new Dictionary<string, string>();
-        }
+        static string Path => System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "settings.json");
 
         public bool GetValueOrDefault(string key, bool defaultValue)
         {
-            return values.TryGetValue(key, out var value) ? bool.Parse(value) : defaultValue;
+            return Load().TryGetValue(key, out var value) ? bool.Parse(value) : defaultValue;
         }
 
         public string GetValueOrDefault(string key, string defaultValue)
         {
-            return values.TryGetValue(key, out var value) ? value : defaultValue;
+            return Load().TryGetValue(key, out var value) ? value : defaultValue;
         }
 
         public bool AddOrUpdateValue(string key, bool value)
@@ -42,9 +34,17 @@ namespace Plugin.Settings
 
         public bool AddOrUpdateValue(string key, string value)
         {
+            var values = Load();
             values[key] = value;
-            File.WriteAllText(path, JsonConvert.SerializeObject(values, Formatting.Indented));
+            File.WriteAllText(Path, JsonConvert.SerializeObject(values, Formatting.Indented));
             return true;
+        }
+
+        static Dictionary<string, string> Load()
+        {
+            return File.Exists(Path)
+                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(Path))
+                : new Dictionary<string, string>();
         }
     }
 }
