@@ -10,6 +10,7 @@ using Xamarin.Forms.Xaml;
 using JalbeNex.app.Models;
 using System.Collections.ObjectModel;
 using Plugin.Settings;
+using Newtonsoft.Json;
 
 namespace JalbeNex.app.Views
 {
@@ -264,6 +265,10 @@ namespace JalbeNex.app.Views
             var checkbox = (Plugin.InputKit.Shared.Controls.CheckBox)sender;
             var selectedItem = (TimelineEntry)checkbox.BindingContext;
 
+            // A cell that the list lets go of loses its entry, which unchecks its checkbox.
+            if (selectedItem == null)
+                return;
+
             if (selectedItem.IsCompleted)
             {
                 // Guard keeps one CompletedEntry per Id, since bindings can raise CheckChanged
@@ -280,6 +285,9 @@ namespace JalbeNex.app.Views
                 CompletedEntry completedEntry = App.CompletedEntries.SingleOrDefault(p => p.ActivityId == selectedItem.Id);
                 App.CompletedEntries.Remove(completedEntry);
             }
+
+            // Stored at once, because OnAppearing reloads App.CompletedEntries from the properties.
+            App.Current.Properties["CompletedEntries"] = JsonConvert.SerializeObject(App.CompletedEntries);
         }
     }
 }

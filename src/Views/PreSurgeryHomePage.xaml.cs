@@ -192,6 +192,10 @@ namespace JalbeNex.app.Views
             var checkbox = (Plugin.InputKit.Shared.Controls.CheckBox)sender;
             TimelineEntry selectedItem = (TimelineEntry)checkbox.BindingContext;
 
+            // A cell that the list lets go of loses its entry, which unchecks its checkbox.
+            if (selectedItem == null)
+                return;
+
             if(selectedItem.IsCompleted) {
                 //Only add this entry if it doesnt exist
                 if(!App.PreSurgeryCompletedEntries.Select(p => p.ActivityId).Contains(selectedItem.Id))
