@@ -100,9 +100,10 @@ namespace JalbeNex.app.Views
 
             //We hit the day for surgery
             int day = App.GetDays();
-            // On or after surgery day the pre-surgery list no longer applies, so MainPage is
-            // pushed modally; the list below is still built from the same day value.
-            if( day >= 0)
+            // When the day shown, today plus HomePage.OffsetDayBy, is the surgery day or later, the
+            // pre-surgery list no longer applies, so MainPage is pushed modally; the list below is
+            // still built from the same day value.
+            if( day + HomePage.OffsetDayBy >= 0)
             {
                 Navigation.PushModalAsync(new MainPage());
             }
