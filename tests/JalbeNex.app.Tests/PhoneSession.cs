@@ -79,15 +79,12 @@ namespace JalbeNex.app.Tests
             server = new ClinicServer.ClinicServer(dataFile);
             int port = FreePort();
             server.Start(port);
-            RestUrl = "http://127.0.0.1:" + port + "/{1}/app/{0}";
-            Environment.SetEnvironmentVariable("JALBENEX_REST_URL", RestUrl);
+            Environment.SetEnvironmentVariable("JALBENEX_REST_URL", "http://127.0.0.1:" + port + "/{1}/app/{0}");
             Directory.CreateDirectory(PhoneData);
             prepare?.Invoke(PhoneData);
             Console.SetOut(TextWriter.Synchronized(output));
             Phone = global::Phone.Phone.Start(PhoneData);
         }
-
-        public string RestUrl { get; }
 
         public global::Phone.Phone Phone { get; }
 
