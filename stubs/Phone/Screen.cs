@@ -65,7 +65,7 @@ namespace Phone
                     Add(depth, "entry", name, Quote(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text) + " placeholder " + Quote(entry.Placeholder), entry, null);
                     break;
                 case Editor editor:
-                    Add(depth, "editor", name, Quote(editor.Text), editor, null);
+                    Add(depth, "editor", name, Quote(editor.Text) + " placeholder " + Quote(editor.Placeholder), editor, null);
                     break;
                 case Picker picker:
                     Add(depth, "picker", name, Quote(picker.Title) + ": " + string.Join(" | ", picker.Items.Select((item, i) => (i + 1) + " " + item))
