@@ -151,6 +151,8 @@ namespace Phone
             }
         }
 
+        Page Front => (Page)shownPopup ?? FrontRoot;
+
         bool ShowFront()
         {
             var chain = new List<Page>();
@@ -223,7 +225,7 @@ namespace Phone
 
         void Command(string verb, string rest)
         {
-            var screen = new Screen(shownPopup ?? FrontRoot);
+            var screen = new Screen(Front);
             var parts = rest.Split(' ', 2);
             string argument = parts.Length > 1 ? parts[1] : "";
             switch (verb)
@@ -287,7 +289,7 @@ namespace Phone
 
         void Print()
         {
-            Console.Write(new Screen(shownPopup ?? FrontRoot).Text);
+            Console.Write(new Screen(Front).Text);
         }
     }
 }
