@@ -6,8 +6,8 @@ namespace JalbeNex.app.Services
 {
     /// <summary>
     /// Every content call takes a languageId so the server returns text in the patient's language.
-    /// SubmitNewQuestion and SetCompletedEntriesAsync return void, so callers cannot await them or
-    /// observe failures. activityIds is passed as one string, not a list.
+    /// SubmitNewQuestion and SetCompletedEntriesAsync answer whether the server took the call.
+    /// activityIds is passed as one string, not a list.
     /// </summary>
     public interface IRestService
     {
@@ -17,8 +17,8 @@ namespace JalbeNex.app.Services
         Task<List<Faq>> GetPreSurgeryFaqsAsync(int languageId);
         Task<List<RestrictedActivity>> GetRestrictedActivitiesAsync(int languageId);
         Task<List<PostOperativeText>> GetPostOperativeTextsAsync();
-        void SubmitNewQuestion(int patientId, string question, string emailSubject, string emailTo, string additionalData);
-        void SetCompletedEntriesAsync(int patientId, string activityIds);
+        Task<bool> SubmitNewQuestion(int patientId, string question, string emailSubject, string emailTo, string additionalData);
+        Task<bool> SetCompletedEntriesAsync(int patientId, string activityIds);
         Task<List<CompletedEntry>> GetCompletedEntriesAsync(int patientId);
         Task<Patient> DoLogin(string username, string password);
         Task<Tenant> GetTenantNameAsync(string email);

@@ -2,6 +2,7 @@ using JalbeNex.app.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -48,9 +49,10 @@ namespace JalbeNex.app.Services
             Patient user = null;
             try
             {
-                var uri = new Uri(string.Format(Constants.RestUrl, "Login?username=" + Uri.EscapeDataString(username ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""), App.Tenant.TenantName));
-                
-                var response = await client.GetAsync(uri);
+                var uri = new Uri(string.Format(Constants.RestUrl, "Login", App.Tenant.TenantName));
+
+                // The credentials go in the body, so the password stays out of every log of the URL.
+                var response = await client.PostAsync(uri, new FormUrlEncodedContent(new Dictionary<string, string> { { "username", username ?? "" }, { "password", password ?? "" } }));
                
                 if (response.IsSuccessStatusCode)
                 {
@@ -89,7 +91,7 @@ namespace JalbeNex.app.Services
                     foreach(TimelineEntry t in TimelineEntries)
                     {
                         //parse emoji
-                        int unicode = Convert.ToInt32(t.EmojiCode, 16);
+                        int.TryParse(t.EmojiCode, NumberStyles.HexNumber, null, out int unicode);
                        
                         Emoji emoji = new Emoji(unicode);
                         if (unicode != 0)
@@ -129,7 +131,7 @@ namespace JalbeNex.app.Services
                     foreach (TimelineEntry t in PreSurgeryTimelineEntries)
                     {
                         //parse emoji
-                        int unicode = Convert.ToInt32(t.EmojiCode, 16);
+                        int.TryParse(t.EmojiCode, NumberStyles.HexNumber, null, out int unicode);
 
                         Emoji emoji = new Emoji(unicode);
                         if (unicode != 0)
@@ -272,7 +274,8 @@ namespace JalbeNex.app.Services
         /// <summary>
         /// Submits a new question from the patient
         /// </summary>
-        public async void SubmitNewQuestion(int patientId, string question, string emailSubject, string emailTo, string additionalData)
+        /// <returns>Whether the server took the question</returns>
+        public async Task<bool> SubmitNewQuestion(int patientId, string question, string emailSubject, string emailTo, string additionalData)
         {
 
             var uri = new Uri(string.Format(Constants.RestUrl, "SubmitNewQuestion?patientId=" + patientId.ToString() + "&question=" + Uri.EscapeDataString(question ?? "") +
@@ -281,13 +284,13 @@ namespace JalbeNex.app.Services
             try
             {
                 var response = await client.GetAsync(uri);
-
+                return response.IsSuccessStatusCode;
             }
             catch (Exception ex)
             {
 
             }
-
+            return false;
         }
 
         /// <summary>
@@ -295,7 +298,8 @@ namespace JalbeNex.app.Services
         /// </summary>
         /// <param name="patientId"></param>
         /// <param name="activityIds"></param>
-        public async void SetCompletedEntriesAsync(int patientId, string activityIds)
+        /// <returns>Whether the server took the ids</returns>
+        public async Task<bool> SetCompletedEntriesAsync(int patientId, string activityIds)
         {
 
             var uri = new Uri(string.Format(Constants.RestUrl, "SetCompletedActivities?patientId=" + patientId.ToString() + "&activityIds=" + activityIds, App.Tenant.TenantName));
@@ -303,13 +307,13 @@ namespace JalbeNex.app.Services
             try
             {
                 var response = await client.GetAsync(uri);
-
+                return response.IsSuccessStatusCode;
             }
             catch (Exception ex)
             {
 
             }
-
+            return false;
         }
 
         /// <summary>

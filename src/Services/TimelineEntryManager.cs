@@ -49,14 +49,14 @@ namespace JalbeNex.app.Services
 			return restService.GetCompletedEntriesAsync(patientId);
 		}
 
-		public void SetCompletedEntriesAsync(int patientId, string activityIds)
+		public Task<bool> SetCompletedEntriesAsync(int patientId, string activityIds)
 		{
-			restService.SetCompletedEntriesAsync(patientId, activityIds);
+			return restService.SetCompletedEntriesAsync(patientId, activityIds);
 		}
 
-		public void SubmitNewQuestion(int patientId, string question, string emailSubject, string emailTo, string additionalData)
+		public Task<bool> SubmitNewQuestion(int patientId, string question, string emailSubject, string emailTo, string additionalData)
 		{
-			restService.SubmitNewQuestion(patientId, question, emailSubject, emailTo, additionalData);
+			return restService.SubmitNewQuestion(patientId, question, emailSubject, emailTo, additionalData);
 		}
 
 		public Task<Patient> DoLogin(string username, string password)

@@ -69,11 +69,15 @@ namespace JalbeNex.app.Views
                         .CreateClientFromConnectionString("Endpoint=sb://notifhub.example/;SharedAccessKeyName=DefaultFullSharedAccessSignature;SharedAccessKey=<your-shared-access-key>", "<your-notification-hub>");
 
                 string tag = Application.Current.Properties["NotifRegTag"] as string;
-                RegistrationDescription registration = (await hub.GetRegistrationsByTagAsync(tag, 1)).First();
-                registration.Tags.Add(App.Patient.Email);
-                await hub.UpdateRegistrationAsync(registration);
-                Application.Current.Properties.Remove("NotifRegTag");
-                Application.Current.Properties.Add("NotificationsRegistered", true);
+                // No registration has the tag once it has expired or was deleted on the hub.
+                RegistrationDescription registration = (await hub.GetRegistrationsByTagAsync(tag, 1)).FirstOrDefault();
+                if (registration != null)
+                {
+                    registration.Tags.Add(App.Patient.Email);
+                    await hub.UpdateRegistrationAsync(registration);
+                    Application.Current.Properties.Remove("NotifRegTag");
+                    Application.Current.Properties.Add("NotificationsRegistered", true);
+                }
             }
 
             if (Application.Current.Properties.ContainsKey("NotifRegId"))
@@ -82,11 +86,18 @@ namespace JalbeNex.app.Views
                         .CreateClientFromConnectionString("Endpoint=sb://notifhub.example/;SharedAccessKeyName=DefaultFullSharedAccessSignature;SharedAccessKey=<your-shared-access-key>", "<your-notification-hub>");
 
                 string id = Application.Current.Properties["NotifRegId"] as string;
-                RegistrationDescription registration = await hub.GetRegistrationAsync<RegistrationDescription>(id);
-                registration.Tags.Add(App.Patient.Email);
-                registration.Tags.Add(App.Tenant.TenantName);
-                await hub.UpdateRegistrationAsync(registration);
-                Application.Current.Properties.Remove("NotifRegId");
+                try
+                {
+                    RegistrationDescription registration = await hub.GetRegistrationAsync<RegistrationDescription>(id);
+                    registration.Tags.Add(App.Patient.Email);
+                    registration.Tags.Add(App.Tenant.TenantName);
+                    await hub.UpdateRegistrationAsync(registration);
+                    Application.Current.Properties.Remove("NotifRegId");
+                }
+                catch (MessagingEntityNotFoundException)
+                {
+                    // The registration has expired or was deleted on the hub; there is nothing to tag.
+                }
             }
         }
 
@@ -102,9 +113,11 @@ namespace JalbeNex.app.Views
             loginBtn.IsEnabled = false;
             
             Tenant tenant = await App.TimelineEntryManager.GetTenantNameAsync(username.Text);
-            if (!Application.Current.Properties.ContainsKey("Tenant") && tenant != null)
+            // Each attempt stores its own lookup, so one made offline or with another e-mail doesn't
+            // hold on to a wrong tenant.
+            if (tenant != null)
             {
-                Application.Current.Properties.Add("Tenant", JsonConvert.SerializeObject(tenant));
+                Application.Current.Properties["Tenant"] = JsonConvert.SerializeObject(tenant);
             }
 
             App.GetTenantDataFromStorage();

@@ -51,7 +51,13 @@ namespace JalbeNex.app.Views
                 ", Model:+" + Plugin.DeviceInfo.CrossDeviceInfo.Current.Model + ", Platform:+" + Plugin.DeviceInfo.CrossDeviceInfo.Current.Platform.ToString() +
                 ", Version:+" + Plugin.DeviceInfo.CrossDeviceInfo.Current.Version;
 
-            App.TimelineEntryManager.SubmitNewQuestion(App.Patient.Id, questionEditor.Text, EmailSubject, EmailTo, strDeviceInfo);
+            // When the server doesn't take the question, the page stays open with the text, so it
+            // can be sent again.
+            if (!await App.TimelineEntryManager.SubmitNewQuestion(App.Patient.Id, questionEditor.Text, EmailSubject, EmailTo, strDeviceInfo))
+            {
+                await DisplayAlert("Error", "Your question could not be submitted.", "OK");
+                return;
+            }
             await DisplayAlert("Success", "Your question was submitted.", "OK");
             // The page is expected to be shown modally; both buttons close it the same way.
             await Navigation.PopModalAsync();

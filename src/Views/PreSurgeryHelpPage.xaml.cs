@@ -100,13 +100,13 @@ namespace JalbeNex.app.Views
                 // one added in OnAppearing.
                 if (selected.Name == new TranslateExtension().Translate("HelpPageCategoryAll"))
                 {
-                    faqsFiltered = new List<Faq>(App.Faqs.ToList());
+                    faqsFiltered = new List<Faq>(App.PreSurgeryFaqs.ToList());
                 }
                 else
                 {
 
                     // A copy of the matching FAQs, filtered by category id.
-                    faqsFiltered = new List<Faq>(App.Faqs.Where(p => p.FaqCategoryId == selected.Id).ToList());
+                    faqsFiltered = new List<Faq>(App.PreSurgeryFaqs.Where(p => p.FaqCategoryId == selected.Id).ToList());
 
                 }
 

@@ -1,8 +1,8 @@
 // Stand-in for the clinic's REST server, which RestService calls at Constants.RestUrl: a small
-// web server on 127.0.0.1 that answers GET /{tenant}/app/{call} from one JSON data file
-// (sample-data.json beside this file shows its form). A patient's OperationDay is counted from
-// today, so the sample's operations stay ahead and past. Completed activities are kept in
-// memory; a question is printed, as the real server e-mails it on.
+// web server on 127.0.0.1 that answers GET /{tenant}/app/{call}, and the form POST of Login, from
+// one JSON data file (sample-data.json beside this file shows its form). A patient's
+// OperationDay is counted from today, so the sample's operations stay ahead and past. Completed
+// activities are kept in memory; a question is printed, as the real server e-mails it on.
 // Start: ClinicServer PORT DATAFILE
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -100,7 +101,8 @@ namespace ClinicServer
             switch (call)
             {
                 case "Login":
-                    var patient = tenant.Patients.FirstOrDefault(p => p.Email == query["username"] && p.Password == query["password"]);
+                    var form = HttpUtility.ParseQueryString(request.HttpMethod == "POST" ? new StreamReader(request.InputStream).ReadToEnd() : "");
+                    var patient = tenant.Patients.FirstOrDefault(p => p.Email == form["username"] && p.Password == form["password"]);
                     return patient == null ? (401, null) : (200, new { patient.Id, patient.Email, patient.FullName, OperationDate = DateTime.Today.AddDays(patient.OperationDay) });
                 case "GetTimelineInstructions":
                     return (200, InLanguage(tenant.TimelineEntries, query["languageId"]));

@@ -73,6 +73,19 @@ namespace JalbeNex.app.Tests
         }
 
         [Fact]
+        public void ALoginTriedWhileTheServerIsUnreachableLeavesALaterOneWorking()
+        {
+            using var session = new PhoneSession();
+            string restUrl = Constants.RestUrl;
+            Constants.RestUrl = "http://127.0.0.1:1/{1}/app/{0}";
+            Assert.Contains(InvalidLogin, session.LogIn("past@test.example", "pw-past"));
+
+            Constants.RestUrl = restUrl;
+
+            Assert.Contains("page HomePage", session.LogIn("past@test.example", "pw-past"));
+        }
+
+        [Fact]
         public void TheChosenLanguageIsTheLanguageOfTheContent()
         {
             using var session = new PhoneSession();
@@ -106,6 +119,17 @@ namespace JalbeNex.app.Tests
 
             Assert.Matches(@"\[push hub\] registration \w+ tags: past@test.example, postopapp4", output);
             Assert.False(Application.Current.Properties.ContainsKey("NotifRegId"));
+        }
+
+        [Fact]
+        public void ARegistrationGoneFromTheHubDoesNotStopTheLogin()
+        {
+            using var session = new PhoneSession(folder => File.WriteAllText(Path.Combine(folder, "properties.json"), "{\"NotifRegTag\": \"gone\", \"NotifRegId\": \"gone\"}"));
+
+            var output = session.LogIn("past@test.example", "pw-past");
+
+            Assert.Contains("page HomePage", output);
+            Assert.DoesNotContain("[push hub]", output);
         }
 
         [Fact]

@@ -141,6 +141,19 @@ namespace JalbeNex.app.Tests
         }
 
         [Fact]
+        public void AQuestionTheServerDoesNotTakeKeepsItsPageOpenWithTheText()
+        {
+            session.Do("tap Help Centre", "tap Send New Question", "type questionEditor Is swelling normal?");
+            Constants.RestUrl = "http://127.0.0.1:1/{1}/app/{0}";
+
+            var failed = session.Do("tap Submit");
+
+            Assert.Contains("[alert] Error: Your question could not be submitted. [OK]", failed);
+            Assert.DoesNotContain("Success", failed);
+            Assert.Contains("editor questionEditor: \"Is swelling normal?\"", failed);
+        }
+
+        [Fact]
         public void PatientSupportComposesToTheTenantsAddressSignedWithTheName()
         {
             Assert.Contains("[e-mail composer] to: support@postopcare.example; subject: Support; body: \\n\\nRegards,\\nPat Past\n", session.Do("tap Help Centre", "tap contactSupportImg"));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xunit;
@@ -86,6 +87,11 @@ namespace JalbeNex.app.Tests
         {
             Assert.Contains("1. \"Breakfast?\" chevronup.png \"A light one.\"", session.Do("tap Help", "row 1"));
             Assert.Contains("1. \"Breakfast?\" chevron.png\n", session.Do("row 1"));
+            var help = (ContentPage)((NavigationPage)((TabbedPage)Application.Current.NavigationProxy.ModalStack.Last()).CurrentPage).CurrentPage;
+            help.FindByName<Picker>("picker").SelectedIndex = 0;
+            var all = session.Do("show");
+            Assert.Contains("1. \"Breakfast?\"", all);
+            Assert.DoesNotContain("Can I wash?", all);
             Assert.Contains("label pageTitleLbl: \"Ask a new question\"", session.Do("tap Send New Question"));
             Assert.Contains("[e-mail composer] to: support@postop-care.example; subject: Support; body: \\n\\nRegards,\\nAnn Ahead\n", session.Do("tap Cancel", "tap contactSupportImg"));
             Assert.Contains("[e-mail composer] to: desk@test.example;", session.Do("tap emailImg", "toggle switch1", "tap contactButton"));

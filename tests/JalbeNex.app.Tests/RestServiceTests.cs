@@ -52,16 +52,23 @@ namespace JalbeNex.app.Tests
             using var session = new PhoneSession();
             App.Tenant = await App.TimelineEntryManager.GetTenantNameAsync("past@test.example");
 
-            App.TimelineEntryManager.SetCompletedEntriesAsync(1, "3,7");
+            Assert.True(await App.TimelineEntryManager.SetCompletedEntriesAsync(1, "3,7"));
             var completed = await App.TimelineEntryManager.GetCompletedEntriesAsync(1);
-            for (int tries = 0; completed.Count == 0 && tries < 50; tries++)
-            {
-                await Task.Delay(100);
-                completed = await App.TimelineEntryManager.GetCompletedEntriesAsync(1);
-            }
 
             Assert.Equal(new[] { 3, 7 }, completed.Select(c => c.ActivityId));
             Assert.All(completed, c => Assert.Equal(1, c.PatientId));
+        }
+
+        [Fact]
+        public async Task CompletedIdsAndQuestionsTheServerDoesNotTakeAreReportedSo()
+        {
+            using var session = new PhoneSession();
+            App.Tenant = new Models.Tenant { TenantName = "nosuchtenant" };
+
+            Assert.False(await App.TimelineEntryManager.SetCompletedEntriesAsync(1, "3,7"));
+            Assert.False(await App.TimelineEntryManager.SubmitNewQuestion(1, "Is swelling normal?", "Ask a new question", "desk@test.example", ""));
+            Constants.RestUrl = "http://127.0.0.1:1/{1}/app/{0}";
+            Assert.False(await App.TimelineEntryManager.SetCompletedEntriesAsync(1, "3,7"));
         }
     }
 }
