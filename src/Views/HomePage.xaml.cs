@@ -71,9 +71,9 @@ namespace JalbeNex.app.Views
             };
             alarmIcon.GestureRecognizers.Add(alarmTapRecognizer);
 
-            var resetDayRecognizer = new TapGestureRecognizer();
-            // Wired to the previousDay image: steps one day back.
-            resetDayRecognizer.Tapped += (sender, e) =>
+            var previousDayRecognizer = new TapGestureRecognizer();
+            // Steps one day back.
+            previousDayRecognizer.Tapped += (sender, e) =>
             {
                 OffsetDayBy--;
 
@@ -88,25 +88,25 @@ namespace JalbeNex.app.Views
                     BindTimelineInstructions();
                 }
             };
-            previousDay.GestureRecognizers.Add(resetDayRecognizer);
+            previousDay.GestureRecognizers.Add(previousDayRecognizer);
 
-            var previousDayRecognizer = new TapGestureRecognizer();
-            // Wired to the nextDay image: steps one day forward.
-            previousDayRecognizer.Tapped += (sender, e) =>
+            var nextDayRecognizer = new TapGestureRecognizer();
+            // Steps one day forward.
+            nextDayRecognizer.Tapped += (sender, e) =>
             {
                 OffsetDayBy++;
                 BindTimelineInstructions();
             };
-            nextDay.GestureRecognizers.Add(previousDayRecognizer);
+            nextDay.GestureRecognizers.Add(nextDayRecognizer);
 
-            var nextDayRecognizer = new TapGestureRecognizer();
-            // Wired to the resetDay image: returns to today.
-            nextDayRecognizer.Tapped += (sender, e) =>
+            var resetDayRecognizer = new TapGestureRecognizer();
+            // Returns to today.
+            resetDayRecognizer.Tapped += (sender, e) =>
             {
                 OffsetDayBy = 0;
                 BindTimelineInstructions();
             };
-            resetDay.GestureRecognizers.Add(nextDayRecognizer);
+            resetDay.GestureRecognizers.Add(resetDayRecognizer);
         }
 
         private void TurnOnReminders(int day)
