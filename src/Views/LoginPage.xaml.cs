@@ -134,8 +134,8 @@ namespace JalbeNex.app.Views
                 List<TimelineEntry> timelineEntries = await App.TimelineEntryManager.GetTimelineEntriesAsync(LoginPage.LanguageId);
                 Application.Current.Properties.Add("TimelineEntries", JsonConvert.SerializeObject(timelineEntries));
 
-                List<TimelineEntry> predeSurgicalTimelineEntries = await App.TimelineEntryManager.GetPreSurgeryTimelineEntriesAsync(LoginPage.LanguageId);
-                Application.Current.Properties.Add("PreSurgeryTimelineEntries", JsonConvert.SerializeObject(predeSurgicalTimelineEntries));
+                List<TimelineEntry> preSurgeryTimelineEntries = await App.TimelineEntryManager.GetPreSurgeryTimelineEntriesAsync(LoginPage.LanguageId);
+                Application.Current.Properties.Add("PreSurgeryTimelineEntries", JsonConvert.SerializeObject(preSurgeryTimelineEntries));
 
                 List<Faq> faqs = await App.TimelineEntryManager.GetFaqsAsync(LoginPage.LanguageId);
                 Application.Current.Properties.Add("Faqs", JsonConvert.SerializeObject(faqs));
@@ -152,8 +152,8 @@ namespace JalbeNex.app.Views
                 List<CompletedEntry> completedEntries = await App.TimelineEntryManager.GetCompletedEntriesAsync(patient.Id);
                 Application.Current.Properties.Add("CompletedEntries", JsonConvert.SerializeObject(completedEntries));
 
-                List<CompletedEntry> presurgeryCompletedEntries = new List<CompletedEntry>();
-                Application.Current.Properties.Add("PreSurgeryCompletedEntries", JsonConvert.SerializeObject(presurgeryCompletedEntries));
+                List<CompletedEntry> preSurgeryCompletedEntries = new List<CompletedEntry>();
+                Application.Current.Properties.Add("PreSurgeryCompletedEntries", JsonConvert.SerializeObject(preSurgeryCompletedEntries));
 
                 Clinic clinic = await App.TimelineEntryManager.GetClinicAsync();
                 Application.Current.Properties.Add("Clinic", JsonConvert.SerializeObject(clinic));
