@@ -114,15 +114,14 @@ namespace JalbeNex.app.Views
             var dayOffset = Math.Abs(day + HomePage.OffsetDayBy);
 
             //entries of the current day, grouped by time of day
-            var postSurgeryActivitiesGrouped  = App.PreSurgeryTimelineEntries
+            var preSurgeryEntriesGrouped = App.PreSurgeryTimelineEntries
                 .Where(p => p.Day == dayOffset)
                 .GroupBy(p => p.TimeOfDay)
                 .ToList();
 
-            var i = dayOffset.ToString();
-            dayLabel.Text = i;
+            dayLabel.Text = dayOffset.ToString();
 
-            foreach (var group in postSurgeryActivitiesGrouped)
+            foreach (var group in preSurgeryEntriesGrouped)
             {
                 var grp = new GroupedTimelineEntry { LongName = group.Key };
 
@@ -164,7 +163,7 @@ namespace JalbeNex.app.Views
                         }
                     }
 
-                    item.PlayIconShow = item.Description != null && item.Description.Contains("youtube.com") ? true : false;
+                    item.PlayIconShow = item.Description != null && item.Description.Contains("youtube.com");
 
                     grp.Add(item);
                 }
@@ -173,7 +172,7 @@ namespace JalbeNex.app.Views
             }
 
             // The empty-day message shows only when no entries exist for this day.
-            dailyInstructionsTxt.IsVisible = grouped.Count == 0 ? true : false;
+            dailyInstructionsTxt.IsVisible = grouped.Count == 0;
 
             listView.ItemsSource = grouped;
         }
@@ -210,8 +209,8 @@ namespace JalbeNex.app.Views
             {
                 // SingleOrDefault expects at most one entry per ActivityId, which the duplicate
                 // check on the add path keeps.
-                var validate = App.PreSurgeryCompletedEntries.SingleOrDefault(p => p.ActivityId == selectedItem.Id);
-                App.PreSurgeryCompletedEntries.Remove(validate);
+                var completedEntry = App.PreSurgeryCompletedEntries.SingleOrDefault(p => p.ActivityId == selectedItem.Id);
+                App.PreSurgeryCompletedEntries.Remove(completedEntry);
             }
 
             //Set the values in the JSON array on load so other instances can retrieve
