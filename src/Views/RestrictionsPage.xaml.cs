@@ -25,8 +25,8 @@ namespace JalbeNex.app.Views
                     return;
                 }
 
-                var i = e.Item as RestrictedActivity;
-                DisplayAlert(i.Title, i.Description, "OK");
+                var activity = e.Item as RestrictedActivity;
+                DisplayAlert(activity.Title, activity.Description, "OK");
 
                 //Deselect Item
                 ((ListView)sender).SelectedItem = null;
@@ -42,11 +42,11 @@ namespace JalbeNex.app.Views
             {
                 if (selected == "All")
                 {
-                    restrictedActivities = new List<RestrictedActivity>(App.RestrictedActivities.OrderBy(p => p.Order).ThenBy(p => p.DaysTo).ToList());
+                    restrictedActivities = new List<RestrictedActivity>(App.RestrictedActivities.OrderBy(p => p.Order).ThenBy(p => p.DaysTo));
                 }
                 else
                 {
-                    restrictedActivities = new List<RestrictedActivity>(App.RestrictedActivities.Where(p => p.Category == selected).OrderBy(p => p.Order).ThenBy(p => p.DaysTo).ToList());
+                    restrictedActivities = new List<RestrictedActivity>(App.RestrictedActivities.Where(p => p.Category == selected).OrderBy(p => p.Order).ThenBy(p => p.DaysTo));
                 }
 
                 listView.ItemsSource = restrictedActivities;
@@ -63,63 +63,63 @@ namespace JalbeNex.app.Views
             int days = App.GetDays();
             contentPage.Title = new TranslateExtension().Translate("HomePageDayLabel") + " " + days.ToString();
 
-            foreach (RestrictedActivity samp in App.RestrictedActivities)
+            foreach (RestrictedActivity activity in App.RestrictedActivities)
             {
                 // Red is tested before yellow, so an activity whose red and yellow ranges overlap
                 // shows as forbidden. Ranges are inclusive: with RedTo 14 on day 14, DaysTo is 0
                 // and the note reads "Avoid for today".
-                if (days >= samp.RedFrom && days <= samp.RedTo)
+                if (days >= activity.RedFrom && days <= activity.RedTo)
                 {
-                    samp.Order = 3;
-                    samp.DaysTo = samp.RedTo - days;
-                    samp.Icon = "ban.png";
-                    samp.TextColor = "#ffad99";
-                    samp.Note = string.Format("Avoid for {0} more days", samp.DaysTo);
+                    activity.Order = 3;
+                    activity.DaysTo = activity.RedTo - days;
+                    activity.Icon = "ban.png";
+                    activity.TextColor = "#ffad99";
+                    activity.Note = string.Format("Avoid for {0} more days", activity.DaysTo);
 
-                    if (samp.DaysTo == 1)
+                    if (activity.DaysTo == 1)
                     {
-                        samp.Note = string.Format("Avoid for {0} more day", samp.DaysTo);
+                        activity.Note = string.Format("Avoid for {0} more day", activity.DaysTo);
                     }
-                    if (samp.DaysTo == 0)
+                    if (activity.DaysTo == 0)
                     {
-                        samp.Note = "Avoid for today";
+                        activity.Note = "Avoid for today";
                     }
                 }
-                else if (days >= samp.YellowFrom && days <= samp.YellowTo)
+                else if (days >= activity.YellowFrom && days <= activity.YellowTo)
                 {
-                    samp.Order = 2;
-                    samp.DaysTo = samp.YellowTo - days;
-                    samp.Icon = "warning.png";
-                    samp.TextColor = "#ffff99";
-                    samp.Note = string.Format("Caution for {0} more days", samp.DaysTo);
+                    activity.Order = 2;
+                    activity.DaysTo = activity.YellowTo - days;
+                    activity.Icon = "warning.png";
+                    activity.TextColor = "#ffff99";
+                    activity.Note = string.Format("Caution for {0} more days", activity.DaysTo);
 
-                    if (samp.DaysTo == 1)
+                    if (activity.DaysTo == 1)
                     {
-                        samp.Note = string.Format("Caution for {0} more day", samp.DaysTo);
+                        activity.Note = string.Format("Caution for {0} more day", activity.DaysTo);
                     }
-                    if (samp.DaysTo == 0)
+                    if (activity.DaysTo == 0)
                     {
-                        samp.Note = "Caution for today";
+                        activity.Note = "Caution for today";
                     }
                 }
-                else if (days >= samp.GreenFrom)
+                else if (days >= activity.GreenFrom)
                 {
                     // DaysTo is not reset here, so among green items the ThenBy keeps ordering by
                     // a leftover count.
-                    samp.Order = 1;
-                    samp.Icon = "ok.png";
-                    samp.TextColor = "#99ffbb";
+                    activity.Order = 1;
+                    activity.Icon = "ok.png";
+                    activity.TextColor = "#99ffbb";
                     // Day 10 with GreenFrom 7 gives "OK since 3 days ago"; the checks below turn 1
                     // and 0 into yesterday and today.
-                    samp.Note = string.Format("OK since {0} days ago", days - samp.GreenFrom);
+                    activity.Note = string.Format("OK since {0} days ago", days - activity.GreenFrom);
 
-                    if ((days - samp.GreenFrom) == 1)
+                    if ((days - activity.GreenFrom) == 1)
                     {
-                        samp.Note = string.Format("OK since yesterday");
+                        activity.Note = "OK since yesterday";
                     }
-                    if ((days - samp.GreenFrom) == 0)
+                    if ((days - activity.GreenFrom) == 0)
                     {
-                        samp.Note = "OK since today";
+                        activity.Note = "OK since today";
                     }
                 }
             }
@@ -133,12 +133,12 @@ namespace JalbeNex.app.Views
             // must stay identical.
             list.Add("All");
 
-            foreach (RestrictedActivity samp in App.RestrictedActivities)
+            foreach (RestrictedActivity activity in App.RestrictedActivities)
             {
                 // Categories keep the order of their first appearance and each is listed once.
-                if (!list.Contains(samp.Category))
+                if (!list.Contains(activity.Category))
                 {
-                    list.Add(samp.Category);
+                    list.Add(activity.Category);
                 }
             }
 
