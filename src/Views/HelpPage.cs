@@ -33,8 +33,8 @@ namespace JalbeNex.app.Views
             {
                 // The row's answer is toggled before the null check below, so a tap with no item
                 // throws here rather than returning.
-                var ci = (Faq)e.Item;
-                ci.IsAnswerVisible = !ci.IsAnswerVisible;
+                var faq = (Faq)e.Item;
+                faq.IsAnswerVisible = !faq.IsAnswerVisible;
                 if (e.Item == null)
                     return;
 
@@ -98,11 +98,11 @@ namespace JalbeNex.app.Views
                 // with the same name would also show every FAQ.
                 if (selected.Name == new TranslateExtension().Translate("HelpPageCategoryAll"))
                 {
-                    faqsFiltered = new List<Faq>(App.Faqs.ToList());
+                    faqsFiltered = new List<Faq>(App.Faqs);
                 }
                 else
                 {
-                    faqsFiltered = new List<Faq>(App.Faqs.Where(p => p.FaqCategoryId == selected.Id).ToList());
+                    faqsFiltered = new List<Faq>(App.Faqs.Where(p => p.FaqCategoryId == selected.Id));
                 }
 
                 listView.ItemsSource = faqsFiltered;
@@ -122,23 +122,23 @@ namespace JalbeNex.app.Views
             // earlier category choice.
             listView.ItemsSource = App.Faqs;
 
-            List<FaqCategory> CategoryList = new List<FaqCategory>();
+            List<FaqCategory> categories = new List<FaqCategory>();
 
             // The "all" entry keeps the default Id, so an FAQ whose category Id equals that
             // default gets no entry of its own.
-            CategoryList.Add(new FaqCategory() { Name = new TranslateExtension().Translate("HelpPageCategoryAll") });
+            categories.Add(new FaqCategory() { Name = new TranslateExtension().Translate("HelpPageCategoryAll") });
 
-            foreach (var i in App.Faqs)
+            foreach (var faq in App.Faqs)
             {
                 // Adds one entry per distinct category Id, in order of first appearance, taking
                 // the name from that first FAQ.
-                if (!CategoryList.Select(x => x.Id).Contains(i.FaqCategoryId))
+                if (!categories.Select(x => x.Id).Contains(faq.FaqCategoryId))
                 {
-                    CategoryList.Add(new FaqCategory() { Id = i.FaqCategoryId, Name = i.FaqCategory });
+                    categories.Add(new FaqCategory() { Id = faq.FaqCategoryId, Name = faq.FaqCategory });
                 }
             }
 
-            picker.ItemsSource = CategoryList;
+            picker.ItemsSource = categories;
         }
 
         async void SendFeedback_Click(object sender, EventArgs e)

@@ -20,10 +20,10 @@ namespace JalbeNex.app.Views
            
             listView.ItemTapped += async (sender, e) =>
             {
-                var x = (Faq)e.Item;
+                var faq = (Faq)e.Item;
                 // Flipping this shows or hides the answer label and swaps the chevrons through
                 // their bindings.
-                x.IsAnswerVisible = ! x.IsAnswerVisible;
+                faq.IsAnswerVisible = ! faq.IsAnswerVisible;
 
                 // don't do anything if we just de-selected the row
                 if (e.Item == null) return;
@@ -46,23 +46,23 @@ namespace JalbeNex.app.Views
 
             picker.SelectedIndexChanged += Picker_SelectedIndexChanged;
 
-            TapGestureRecognizer emailTap = new TapGestureRecognizer();
+            TapGestureRecognizer tapGestureRecognizerSupport = new TapGestureRecognizer();
 
-            emailTap.Tapped += async delegate (object sender, EventArgs e)
+            tapGestureRecognizerSupport.Tapped += async delegate (object sender, EventArgs e)
             {
-                EmailClient email = new EmailClient();
+                EmailClient emailClient = new EmailClient();
 
-                List<string> toEmails = new List<string>();
+                List<string> recipients = new List<string>();
                 // The tenant name picks the support recipient; any other tenant leaves the list
                 // empty.
                 switch (App.Tenant.TenantName)
                 {
 
                     case "sampleclinic-tenant":
-                        toEmails.Add("info@sampleclinic.example"); 
+                        recipients.Add("info@sampleclinic.example"); 
                         break;
                     case "postopapp4":
-                        toEmails.Add("support@postop-care.example");
+                        recipients.Add("support@postop-care.example");
                         break;
                     default:
                         break;
@@ -70,22 +70,22 @@ namespace JalbeNex.app.Views
 
                 // The body is two blank lines followed by a sign-off with the patient's name,
                 // leaving space for the message at the top.
-                await email.SendEmail("Support",
+                await emailClient.SendEmail("Support",
                                       Environment.NewLine + Environment.NewLine + "Regards," + Environment.NewLine + App.Patient.FullName,
-                                      toEmails);
+                                      recipients);
             };
 
-            contactSupportImg.GestureRecognizers.Add(emailTap);
+            contactSupportImg.GestureRecognizers.Add(tapGestureRecognizerSupport);
 
 
-            TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
-            tapGestureRecognizer.Tapped += async delegate (object sender, EventArgs e)
+            TapGestureRecognizer tapGestureRecognizerEmail = new TapGestureRecognizer();
+            tapGestureRecognizerEmail.Tapped += async delegate (object sender, EventArgs e)
             {
                 // Opens the clinic contact options as a popup instead of pushing a page.
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new ContactClinicPopupPage());
             };
 
-            emailImg.GestureRecognizers.Add(tapGestureRecognizer);
+            emailImg.GestureRecognizers.Add(tapGestureRecognizerEmail);
 
         }
 
@@ -100,13 +100,13 @@ namespace JalbeNex.app.Views
                 // one added in OnAppearing.
                 if (selected.Name == new TranslateExtension().Translate("HelpPageCategoryAll"))
                 {
-                    faqsFiltered = new List<Faq>(App.PreSurgeryFaqs.ToList());
+                    faqsFiltered = new List<Faq>(App.PreSurgeryFaqs);
                 }
                 else
                 {
 
                     // A copy of the matching FAQs, filtered by category id.
-                    faqsFiltered = new List<Faq>(App.PreSurgeryFaqs.Where(p => p.FaqCategoryId == selected.Id).ToList());
+                    faqsFiltered = new List<Faq>(App.PreSurgeryFaqs.Where(p => p.FaqCategoryId == selected.Id));
 
                 }
 
@@ -125,9 +125,9 @@ namespace JalbeNex.app.Views
 
             // Reset on every appearance, so any earlier category filter is cleared.
             listView.ItemsSource = App.PreSurgeryFaqs;
-            List<FaqCategory> Cats = new List<FaqCategory>();
+            List<FaqCategory> categories = new List<FaqCategory>();
             // The "All" entry keeps the default Id.
-            Cats.Add(new FaqCategory() { Name = new TranslateExtension().Translate("HelpPageCategoryAll") });
+            categories.Add(new FaqCategory() { Name = new TranslateExtension().Translate("HelpPageCategoryAll") });
 
             if (App.PreSurgeryFaqs != null)
             {
@@ -135,13 +135,13 @@ namespace JalbeNex.app.Views
                 {
                     // One picker entry per distinct category id; the first name seen for an id is
                     // kept.
-                    if (!Cats.Select(x => x.Id).Contains(item.FaqCategoryId))
+                    if (!categories.Select(x => x.Id).Contains(item.FaqCategoryId))
                     {
-                        Cats.Add(new FaqCategory() { Id = item.FaqCategoryId, Name = item.FaqCategory });
+                        categories.Add(new FaqCategory() { Id = item.FaqCategoryId, Name = item.FaqCategory });
                     }
                 }
 
-                picker.ItemsSource = Cats;
+                picker.ItemsSource = categories;
             }
         }
         private async void SendFeedback_Click(object sender, EventArgs e)
