@@ -36,12 +36,12 @@ namespace JalbeNex.app.Views
             await PopupNavigation.Instance.PopAllAsync(true);
             if (App.Clinic != null)
             {
-                EmailClient _emailClient = new EmailClient();
+                EmailClient emailClient = new EmailClient();
 
-                List<string> _toEmailAddress = new List<string> { App.Clinic.Email };
+                List<string> recipients = new List<string> { App.Clinic.Email };
                 // The body starts with two blank lines above the closing greeting and the
                 // patient's full name.
-                await _emailClient.SendEmail("Support", Environment.NewLine + Environment.NewLine + "Regards," + Environment.NewLine + App.Patient.FullName, _toEmailAddress);
+                await emailClient.SendEmail("Support", Environment.NewLine + Environment.NewLine + "Regards," + Environment.NewLine + App.Patient.FullName, recipients);
             }
         }
     }

@@ -58,14 +58,14 @@ namespace JalbeNex.app.Views
             // The radius is the distance from the centre to the span's edge, so 200 shows roughly
             // 400 m across around the pin.
             map.MoveToRegion(MapSpan.FromCenterAndRadius(position, Distance.FromMeters(radius)));
-            var clinicPin = new Pin
+            var pin = new Pin
             {
                 Type = PinType.Place,
                 Position = position,
                 Label = label,
                 Address = address
             };
-            map.Pins.Add(clinicPin);
+            map.Pins.Add(pin);
             // The map is added to the named StackLayout, so each call places it under that
             // section's details.
             element.Children.Add(map);

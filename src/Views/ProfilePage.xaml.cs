@@ -12,21 +12,21 @@ namespace JalbeNex.app.Views
             // named in the XAML stay null until it does.
             InitializeComponent();
 
-            var tapGestureRecognizer = new TapGestureRecognizer();
-            tapGestureRecognizer.Tapped += async (sender, e) =>
+            var consultationTap = new TapGestureRecognizer();
+            consultationTap.Tapped += async (sender, e) =>
             {
                 // Each tap builds a new viewer page, wrapped in a NavigationPage so the modal page
                 // gets its own navigation bar.
                 await Navigation.PushModalAsync(new NavigationPage(new DocumentViewerPage("Quotation_-_Mr._Sample.pdf")));
             };
-            consultation.GestureRecognizers.Add(tapGestureRecognizer);
+            consultation.GestureRecognizers.Add(consultationTap);
 
-            var tapGestureRecognizer2 = new TapGestureRecognizer();
-            tapGestureRecognizer2.Tapped += async (sender, e) =>
+            var surgery2Tap = new TapGestureRecognizer();
+            surgery2Tap.Tapped += async (sender, e) =>
             {
                 await Navigation.PushModalAsync(new NavigationPage(new DocumentViewerPage("Jordan_Sample_-_OR-Report_29.10.2014.pdf")));
             };
-            surgery2.GestureRecognizers.Add(tapGestureRecognizer2);
+            surgery2.GestureRecognizers.Add(surgery2Tap);
         }
 
         async void SendFeedback_Click(object sender, System.EventArgs e)
