@@ -61,7 +61,7 @@ namespace JalbeNex.app.Services
                      
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -100,7 +100,7 @@ namespace JalbeNex.app.Services
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -140,7 +140,7 @@ namespace JalbeNex.app.Services
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -172,7 +172,7 @@ namespace JalbeNex.app.Services
 				}
 
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 
 			}
@@ -203,7 +203,7 @@ namespace JalbeNex.app.Services
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -234,7 +234,7 @@ namespace JalbeNex.app.Services
 				}
 
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 
 			}
@@ -263,7 +263,7 @@ namespace JalbeNex.app.Services
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -286,7 +286,7 @@ namespace JalbeNex.app.Services
                 var response = await client.GetAsync(uri);
                 return response.IsSuccessStatusCode;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -309,7 +309,7 @@ namespace JalbeNex.app.Services
                 var response = await client.GetAsync(uri);
                 return response.IsSuccessStatusCode;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -339,7 +339,7 @@ namespace JalbeNex.app.Services
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -349,7 +349,7 @@ namespace JalbeNex.app.Services
 
         public async Task<Tenant> GetTenantNameAsync(string email)
         {
-            Tenant Tenant = new Tenant();
+            Tenant tenant = new Tenant();
 
             var uri = new Uri(string.Format(Constants.RestUrl, "GetTenantName?email=" + Uri.EscapeDataString(email ?? ""), "postopapp4"));
 
@@ -359,16 +359,16 @@ namespace JalbeNex.app.Services
                 if (response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
-                    Tenant = JsonConvert.DeserializeObject<Tenant>(content);
+                    tenant = JsonConvert.DeserializeObject<Tenant>(content);
 
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
-            return Tenant;
+            return tenant;
         }
 
         public async Task<Clinic> GetClinicAsync()
@@ -388,7 +388,7 @@ namespace JalbeNex.app.Services
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
