@@ -30,7 +30,7 @@ namespace JalbeNex.app
         /// </summary>
         static readonly Lazy<ResourceManager> ResMgr = new Lazy<ResourceManager>(
             () => new ResourceManager(ResourceId,
-            typeof(JalbeNex.app.TranslateExtension).GetTypeInfo().Assembly));
+            typeof(TranslateExtension).GetTypeInfo().Assembly));
 
         /// <summary>
         /// The culture used for lookups. On iOS and Android it is taken from the
