@@ -31,7 +31,10 @@ namespace JalbeNex.app.Tests
             session.LogIn("past@test.example", "pw-past");
             session.Do("check 1");
 
-            Assert.Contains("[clinic server] completed activities of patient postopapp4/1: 7", session.Do("sleep"));
+            session.Do("sleep");
+
+            const string sent = "[clinic server] completed activities of patient postopapp4/1: 7";
+            Assert.Contains(sent, session.PrintedOnceItHolds(sent));
             var stored = File.ReadAllText(Path.Combine(session.PhoneData, "properties.json"));
             Assert.Contains("\"CompletedEntries\": \"[{\\\"Id\\\":0,\\\"PatientId\\\":0,\\\"ActivityId\\\":7}]\"", stored);
             Assert.Contains("\"PreSurgeryCompletedEntries\": \"[]\"", stored);

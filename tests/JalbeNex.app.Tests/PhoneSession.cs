@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -66,6 +67,7 @@ namespace JalbeNex.app.Tests
 
         static readonly TextWriter StandardOutput = Console.Out;
         readonly StringWriter output = new StringWriter();
+        readonly TextWriter writer;
         readonly ClinicServer.ClinicServer server;
 
         public string Folder { get; } = Directory.CreateTempSubdirectory("jalbenex-").FullName;
@@ -82,7 +84,8 @@ namespace JalbeNex.app.Tests
             Environment.SetEnvironmentVariable("JALBENEX_REST_URL", "http://127.0.0.1:" + port + "/{1}/app/{0}");
             Directory.CreateDirectory(PhoneData);
             prepare?.Invoke(PhoneData);
-            Console.SetOut(TextWriter.Synchronized(output));
+            writer = TextWriter.Synchronized(output);
+            Console.SetOut(writer);
             Phone = global::Phone.Phone.Start(PhoneData);
         }
 
@@ -97,6 +100,21 @@ namespace JalbeNex.app.Tests
             foreach (var command in commands)
                 Phone.Do(command);
             return output.ToString();
+        }
+
+        /// <summary>
+        /// What was printed since the last Do, once it holds the text or ten seconds have passed:
+        /// for what the app sends without waiting for the answer.
+        /// </summary>
+        public string PrintedOnceItHolds(string text)
+        {
+            SpinWait.SpinUntil(() => Printed.Contains(text), TimeSpan.FromSeconds(10));
+            return Printed;
+        }
+
+        string Printed
+        {
+            get { lock (writer) return output.ToString(); }
         }
 
         public string LogIn(string email, string password) => Do("type username " + email, "type password " + password, "tap loginBtn");
