@@ -96,10 +96,11 @@ namespace JalbeNex.app.Tests
         /// </summary>
         public string Do(params string[] commands)
         {
-            output.GetStringBuilder().Clear();
+            lock (writer)
+                output.GetStringBuilder().Clear();
             foreach (var command in commands)
                 Phone.Do(command);
-            return output.ToString();
+            return Printed;
         }
 
         /// <summary>

@@ -58,7 +58,8 @@ namespace JalbeNex.app.Tests
             var home = session.Do("tap Restrictions", "tap My journey", "tap nextDay", "tap previousDay", "restart");
 
             Assert.Contains("1. \"\U0001F48A Take the pill\" (struck through) [x]", home);
-            Assert.Contains("[clinic server] completed activities of patient postopapp4/1: 7\n", home);
+            const string sent = "[clinic server] completed activities of patient postopapp4/1: 7\n";
+            Assert.Contains(sent, session.PrintedOnceItHolds(sent));
         }
 
         [Fact]
